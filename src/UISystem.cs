@@ -493,8 +493,9 @@ public class UISystem : MonoBehaviourSingleton<UISystem>
                     resName = "UI_Popup";
                 }
 
-                // saveToDic is false, so each popup is a separate instance kept outside the stack.
-                LoadWidgetAsync<UIPopup>(resName, null, String.Empty, false, (UIPopup box) =>
+                // Popups go into the stack under their resource name, so dismissPopup, HideStatus and
+                // hasPopUpShow find them.
+                LoadWidgetAsync<UIPopup>(resName, null, String.Empty, true, (UIPopup box) =>
                 {
                     box.SetText(text);
                 });
@@ -547,8 +548,8 @@ public class UISystem : MonoBehaviourSingleton<UISystem>
             {
                 // Takes the newest entry, so statuses queued together appear last in, first out.
                 int popIndex = popupList.Count - 1;
-                string status = popupList[popIndex];
-                popup(status);
+                string[] status = popupList[popIndex].Split('`');
+                Box(BoxStyle.FLYWORD, status[0], null, null, null, null, status[1]);
                 popupList.RemoveAt(popIndex);
                 popStart = 0;
             }

@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using ArabicSupport;
-using com.adjust.sdk;
 
 using UnityEngine;
 
@@ -273,6 +271,8 @@ public class UPSDKMgr : MonoBehaviourSingleton<UPSDKMgr>{
 
 		OutPut("unity-script: IronSource.Agent.init");
 		IronSource.Agent.init (appKey, IronSourceAdUnits.REWARDED_VIDEO, IronSourceAdUnits.INTERSTITIAL, IronSourceAdUnits.BANNER);
+		initMTGSDK();
+		initAllAds();
 		
 		LoadInterstitial();
 	}
