@@ -32,7 +32,7 @@ public static class PlayerHost
         {
             IUIWidget widget = data.Widget;
             sb.AppendLine(data.Name + (widget.GetVisible() && widget.gameObject.activeInHierarchy ? "" : " (hidden)"));
-            foreach (var child in widget.Child.Where(c => c.Value != null && c.Value.activeInHierarchy))
+            foreach (var child in widget.Child.Where(c => c.Value != null && c.Value != widget.gameObject && c.Value.activeInHierarchy))
             {
                 Text text = child.Value.GetComponentInChildren<Text>();
                 sb.AppendLine("  " + child.Key + (text != null ? ": " + text.text : ""));
