@@ -122,6 +122,10 @@ public static class GameUtil
 			// taken.
 			bufferLength = totalLength > bufferLength ? bufferLength : totalLength;
 		}
+		else
+		{
+			totalLength = -1;
+		}
 
 		while ((len = input.Read(buffer, 0, bufferLength)) > 0)
 		{

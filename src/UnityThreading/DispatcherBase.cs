@@ -9,11 +9,7 @@ namespace UnityThreading
         protected abstract void CheckAccessLimitation();
 
         internal abstract void AddTask(Task task);
-    }
 
-    // Runs each dispatched task on a thread-pool worker.
-    public class TaskDistributor : DispatcherBase
-    {
         public Task Dispatch(Action action)
         {
             var task = Task.Create(action);
@@ -27,7 +23,11 @@ namespace UnityThreading
             AddTask(task);
             return task;
         }
+    }
 
+    // Runs each dispatched task on a thread-pool worker.
+    public class TaskDistributor : DispatcherBase
+    {
         protected override void CheckAccessLimitation()
         {
         }
