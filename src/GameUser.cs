@@ -68,7 +68,7 @@ public class GameUser : MonoBehaviourSingleton<GameUser>
 	{
 		while (true)
 		{
-			var www = UnityWebRequest.Get("https://www.google.cn");
+			using var www = UnityWebRequest.Get("https://www.google.cn");
 			yield return www.SendWebRequest();
 			if (www.isNetworkError)
 				yield return new WaitForSeconds(10);
@@ -76,7 +76,7 @@ public class GameUser : MonoBehaviourSingleton<GameUser>
 			{
 				var date = www.GetResponseHeader("Date");
 				var dt = DateTime.Parse(date);
-				var t = (int)(dt.Ticks / 10000000);
+				var t = (int)(dt - new DateTime(1970, 1, 1)).TotalSeconds;
 				NetTime = t - (int)Time.realtimeSinceStartup;
 				// Zero means never set, so the first reward is available at once.
 				if (UserInfo.NextRewardTime == 0)

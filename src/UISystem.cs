@@ -124,6 +124,8 @@ public class UISystem : MonoBehaviourSingleton<UISystem>
         // Overwrites any existing file at filename.
         File.WriteAllBytes(filename, bytes);
         RenderTexture.active = activeRenderTexture;
+        Destroy(tex);
+        Destroy(rt);
     }
 
     public bool hasDialogShow()
@@ -239,7 +241,11 @@ public class UISystem : MonoBehaviourSingleton<UISystem>
 
             // Reuses a component of type T already on the prefab, and adds one only when the
             // prefab has none.
-            var ui = instance.GetComponent<T>() ?? instance.AddComponent<T>();
+            var ui = instance.GetComponent<T>();
+            if (!ui)
+            {
+                ui = instance.AddComponent<T>();
+            }
             if (ui)
             {
                 ui.AddCanvasGroup();
@@ -574,6 +580,7 @@ public class UISystem : MonoBehaviourSingleton<UISystem>
 
     public bool ToolSetWidgetVisible(bool isVisible, params string[] widgetTypes)
     {
+        bool found = false;
         foreach (string widgetType in widgetTypes)
         {
 
@@ -581,8 +588,9 @@ public class UISystem : MonoBehaviourSingleton<UISystem>
             if (w != null)
             {
                 w.Widget.SetVisible(isVisible);
+                found = true;
             }
         }
-        return false;
+        return found;
     }
 }

@@ -85,12 +85,9 @@ public class UIUtil
                         var sprite = NBAssetBundleManager.GetSingleton().LoadAsset<Sprite>(UISystem.GetSingleton().UITheme, button.spriteState.pressedSprite.name);
                         if (sprite != null)
                         {
-                            // The new SpriteState holds only the pressed sprite; any highlighted
-                            // or disabled sprites are cleared.
-                            SpriteState ss = new SpriteState()
-                            {
-                                pressedSprite = sprite
-                            };
+                            // Only the pressed sprite is swapped; the other sprites are kept.
+                            SpriteState ss = button.spriteState;
+                            ss.pressedSprite = sprite;
                             button.spriteState = ss;
                         }
                     }

@@ -230,10 +230,8 @@ public class UPSDKMgr : MonoBehaviourSingleton<UPSDKMgr>{
 
 	public void Init()
 	{
-		// A stored 1, an earlier Yes, shows the dialog again. A 0, from No or never asked, skips
-		// it and sets no consent.
-		int set = PlayerPrefs.GetInt("GDPR_SET", 0);
-		isEuropeanUserCallback(set == 1, string.Empty);
+		// Asks only when no answer is stored yet; a stored Yes or No skips the dialog.
+		isEuropeanUserCallback(!PlayerPrefs.HasKey("GDPR_SET"), string.Empty);
 	}
 
 	/// <summary>

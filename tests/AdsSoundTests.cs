@@ -14,24 +14,21 @@ public class AdsSoundTests
     [Fact]
     public void ConsentBoxStoresTheAnswerAndStartsTheSdks()
     {
-        string data = TestGame.Start();
-        Assert.True(IronSource.Agent.InitCalled);
-        Assert.Null(IronSource.Agent.Consent);
-        Assert.Null(UISystem.GetSingleton().getWidgetByKey<UIYesNo>("UI_Yesno"));
-        PlayerPrefs.SetInt("GDPR_SET", 1);
-        TestGame.Start(data);
+        // A first start asks before the SDKs start; the answer is stored and not asked again.
+        string data = TestGame.Start(null, false);
         Assert.Equal("We use your data to show you personalised ads. Do you agree?", TestGame.TextOf("UI_Yesno", "Txt_content"));
         Assert.False(IronSource.Agent.InitCalled);
         TestGame.Click("Btn_On");
         Assert.True(IronSource.Agent.Consent);
         Assert.True(IronSource.Agent.InitCalled);
         Assert.Equal(1, Logged("Mintegral.setUserPrivateInfoType: authority_all_info, ON"));
-        // A stored yes asks again; a no is stored and not asked again.
         TestGame.Start(data);
+        Assert.Null(UISystem.GetSingleton().getWidgetByKey<UIYesNo>("UI_Yesno"));
+        Assert.True(IronSource.Agent.InitCalled);
+        data = TestGame.Start(null, false);
         TestGame.Click("Btn_OFF");
         Assert.False(IronSource.Agent.Consent);
         Assert.Equal(0, PlayerPrefs.GetInt("GDPR_SET", 1));
-        Assert.Null(UISystem.GetSingleton().getWidgetByKey<UIYesNo>("UI_Yesno"));
         TestGame.Start(data);
         Assert.Null(UISystem.GetSingleton().getWidgetByKey<UIYesNo>("UI_Yesno"));
         Assert.True(IronSource.Agent.InitCalled);

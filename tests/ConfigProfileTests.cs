@@ -153,7 +153,7 @@ public class ConfigProfileTests
     public void NetworkTimeSetsTheRewardTime()
     {
         string date = "Wed, 01 May 2024 12:00:00 GMT";
-        int t = (int)(DateTime.Parse(date).Ticks / 10000000);
+        int t = (int)(DateTime.Parse(date) - new DateTime(1970, 1, 1)).TotalSeconds;
         Func<HttpListenerContext, byte[]> answer = c =>
         {
             c.Response.Headers["Date"] = date;

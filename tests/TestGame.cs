@@ -33,9 +33,16 @@ public static class TestGame
         return dataPath;
     }
 
-    public static string Start(string dataPath = null)
+    /// <summary>
+    /// Starts the scene; unless asked is false, a consent answer (yes) is stored first when none is.
+    /// </summary>
+    public static string Start(string dataPath = null, bool asked = true)
     {
         dataPath = Reset(dataPath);
+        if (asked && !PlayerPrefs.HasKey("GDPR_SET"))
+        {
+            PlayerPrefs.SetInt("GDPR_SET", 1);
+        }
         PlayerHost.BuildScene();
         EngineLoop.RunFrames(2);
         return dataPath;

@@ -162,7 +162,7 @@ namespace UnityEngine.Networking
     {
     }
 
-    public class UnityWebRequest
+    public class UnityWebRequest : IDisposable
     {
         private readonly string url;
         private WebResponse response;
@@ -193,6 +193,11 @@ namespace UnityEngine.Networking
         {
             string v;
             return response != null && response.headers.TryGetValue(name, out v) ? v : null;
+        }
+
+        public void Dispose()
+        {
+            response = null;
         }
     }
 }
