@@ -138,7 +138,7 @@ public class GameSceneMgr : MonoBehaviourSingleton<GameSceneMgr>
     int GetNextLevel()
     {
         // Exp is truncated to int before adding one.
-        return MonoBehaviourSingleton<GameConfig>.GetSingleton().GetRandomLevel((int)MonoBehaviourSingleton<GameUser>.GetSingleton().UserInfo.Exp + 1);
+        return GameConfig.GetSingleton().GetRandomLevel((int)GameUser.GetSingleton().UserInfo.Exp + 1);
     }
 
     /// <summary>
@@ -146,7 +146,7 @@ public class GameSceneMgr : MonoBehaviourSingleton<GameSceneMgr>
     /// </summary>
     public void GameWin()
     {
-        MonoBehaviourSingleton<GameUser>.GetSingleton().AddGroupLevelId(CrtLevel);
+        GameUser.GetSingleton().AddGroupLevelId(CrtLevel);
     }
     /// <summary>
     /// 切换到下一关
@@ -198,7 +198,7 @@ public class GameSceneMgr : MonoBehaviourSingleton<GameSceneMgr>
         UnLoadLevel();
         // Snaps without animation because isAnim defaults to false.
         PlayCamOverlookAnim(CrtMap);
-        ScriptableSingleton<GameEngine>.GetSingleton().SendEvent(new IEvent((int)GameEventID.EventRestartGame, null));
+        GameEngine.GetSingleton().SendEvent(new IEvent((int)GameEventID.EventRestartGame, null));
     }
 
     float PlayCamOverlookAnim(GameObject map,bool isAnim = false, CallBack cb = null)

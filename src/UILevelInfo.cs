@@ -46,7 +46,7 @@ public class UILevelInfo : UI_LevelInfoBase {
 		this.Show(UI_LevelInfoBase.Ctn_Level_Anim, false);
 		// UpdatePanel runs before the event subscriptions, so the bar shows saved progress before
 		// any level event arrives.
-		this.UpdatePanel(MonoBehaviourSingleton<GameUser>.GetSingleton().UserInfo.Exp);
+		this.UpdatePanel(GameUser.GetSingleton().UserInfo.Exp);
 		this.Show(UI_LevelInfoBase.Txt_Tutorial, false);
 		this.AddButtonOnClick(UI_LevelInfoBase.Img_Modal, new UnityEngine.Events.UnityAction(this.OnClick));
 		this.SubscribeEvent(-60000, new EventCallback(this.UpdateLevelInfo));
@@ -94,7 +94,7 @@ public class UILevelInfo : UI_LevelInfoBase {
 		switch (gameSignalArgs.Signal) {
 		case GameConst.GameState.GameStart:
 			this.Show(UI_LevelInfoBase.Txt_MaxScore, true);
-			this.SetText(UI_LevelInfoBase.Txt_MaxScore, MonoBehaviourSingleton<GameUser>.GetSingleton().UserInfo.Score.ToString(), new string[0]);
+			this.SetText(UI_LevelInfoBase.Txt_MaxScore, GameUser.GetSingleton().UserInfo.Score.ToString(), new string[0]);
 			this.Show(UI_LevelInfoBase.Txt_Tutorial, !PlayerPrefs.HasKey(GameConst.KeyFirstPlay));
 			break;
 		case GameConst.GameState.GameReady:
@@ -153,14 +153,14 @@ public class UILevelInfo : UI_LevelInfoBase {
 		this.FeverCnt = 0;
 		this.Show(UI_LevelInfoBase.Ctn_buff, false);
 		this.Show(UI_LevelInfoBase.Txt_Buff, false);
-		MonoBehaviourSingleton<GameSceneMgr>.GetSingleton().PlayCamFeverStopAnim();
+		GameSceneMgr.GetSingleton().PlayCamFeverStopAnim();
 		return true;
 	}
 
 	private bool OnStartFever(IEvent evt) {
 		this.Show(UI_LevelInfoBase.Ctn_buff, true);
 		this.Show(UI_LevelInfoBase.Txt_Buff, true);
-		MonoBehaviourSingleton<GameSceneMgr>.GetSingleton().PlayCamFeverStartAnim();
+		GameSceneMgr.GetSingleton().PlayCamFeverStartAnim();
 		return true;
 	}
 
@@ -192,8 +192,8 @@ public class UILevelInfo : UI_LevelInfoBase {
 
 	private bool GoRevive(IEvent evt) {
 		// Reviving uses up the single revive for this run.
-		MonoBehaviourSingleton<GameUser>.GetSingleton().UserInfo.HasRelive = false;
-		MonoBehaviourSingleton<GameSceneMgr>.GetSingleton().SetMapState(GameConst.GameState.GameRevive);
+		GameUser.GetSingleton().UserInfo.HasRelive = false;
+		GameSceneMgr.GetSingleton().SetMapState(GameConst.GameState.GameRevive);
 		this.Show(UI_LevelInfoBase.Txt_Tutorial, !PlayerPrefs.HasKey(GameConst.KeyFirstPlay));
 		if (this.FeverCnt > 0) {
 			this.Show(UI_LevelInfoBase.Ctn_buff, true);
@@ -207,8 +207,8 @@ public class UILevelInfo : UI_LevelInfoBase {
 		if (!this.Child[UI_LevelInfoBase.Txt_Continue].activeSelf) {
 			return;
 		}
-		MonoBehaviourSingleton<UPSDKMgr>.GetSingleton().ShowInterstitialAd("Continue", "Level_Int_Click", "IntAds_Check", delegate {
-			MonoBehaviourSingleton<GameSceneMgr>.GetSingleton().AfterChgNextLevel(true, null);
+		UPSDKMgr.GetSingleton().ShowInterstitialAd("Continue", "Level_Int_Click", "IntAds_Check", delegate {
+			GameSceneMgr.GetSingleton().AfterChgNextLevel(true, null);
 			this.Show(UI_LevelInfoBase.Txt_Continue, false);
 			this.Show(UI_LevelInfoBase.Img_Modal, false);
 			this.Show(UI_LevelInfoBase.Txt_Finish, false);
@@ -222,37 +222,37 @@ public class UILevelInfo : UI_LevelInfoBase {
 		this.Show(UI_LevelInfoBase.Ctn_buff, false);
 		this.Show(UI_LevelInfoBase.Txt_Tutorial, false);
 		// Checks the high score before the result changes the level state.
-		ScriptableSingleton<GameEngine>.GetSingleton().SendEvent(new IEvent(-61000, null));
+		GameEngine.GetSingleton().SendEvent(new IEvent(-61000, null));
 		if (gameResultArgs.Result) {
 			EventUtil.CheckEvent("Level_Victory", null);
 			this.FeverCnt = 0;
 			PlayerPrefs.SetInt(GameConst.KeyFirstPlay, 1);
 			this.Show(UI_LevelInfoBase.Txt_Finish, true);
-			ScriptableSingleton<GameEngine>.GetSingleton().SendEvent(new IEvent(-60000, new CmdEvent.LevelInfoUpdateArgs {
+			GameEngine.GetSingleton().SendEvent(new IEvent(-60000, new CmdEvent.LevelInfoUpdateArgs {
 				Result = true
 			}));
-			MonoBehaviourSingleton<GameSceneMgr>.GetSingleton().GameWin();
-			MonoBehaviourSingleton<GameSceneMgr>.GetSingleton().SetMapState(GameConst.GameState.GameIdle);
+			GameSceneMgr.GetSingleton().GameWin();
+			GameSceneMgr.GetSingleton().SetMapState(GameConst.GameState.GameIdle);
 			// ReadyToGoOn runs from the scene callback and shows Continue and the modal.
-			MonoBehaviourSingleton<GameSceneMgr>.GetSingleton().PreChgNextLevel(true, new GameSceneMgr.CallBack(this.ReadyToGoOn));
+			GameSceneMgr.GetSingleton().PreChgNextLevel(true, new GameSceneMgr.CallBack(this.ReadyToGoOn));
 		} else {
 			EventUtil.CheckEvent("Death_Id", new Dictionary<string, string> {
 				{
 					"mapId",
-					MonoBehaviourSingleton<GameSceneMgr>.GetSingleton().CrtLevel.ToString()
+					GameSceneMgr.GetSingleton().CrtLevel.ToString()
 				}
 			});
 			// With no revive left this is the end of the run, so fever resets and progress is
 			// updated as a loss. Otherwise the revive dialog still opens and leaves the choice to
 			// the player.
-			if (!MonoBehaviourSingleton<GameUser>.GetSingleton().UserInfo.HasRelive) {
+			if (!GameUser.GetSingleton().UserInfo.HasRelive) {
 				this.FeverCnt = 0;
 				EventUtil.CheckEvent("Game_Finish", null);
-				ScriptableSingleton<GameEngine>.GetSingleton().SendEvent(new IEvent(-60000, new CmdEvent.LevelInfoUpdateArgs {
+				GameEngine.GetSingleton().SendEvent(new IEvent(-60000, new CmdEvent.LevelInfoUpdateArgs {
 					Result = false
 				}));
 			}
-			MonoBehaviourSingleton<UISystem>.GetSingleton().LoadWidget<UIRelive>("UI_Relive", string.Empty);
+			UISystem.GetSingleton().LoadWidget<UIRelive>("UI_Relive", string.Empty);
 		}
 		return true;
 	}
@@ -265,8 +265,8 @@ public class UILevelInfo : UI_LevelInfoBase {
 	private bool OnGameScore(IEvent evt) {
 		this.Show(UI_LevelInfoBase.Txt_MaxScore, true);
 		CmdEvent.GameScoreArgs gameScoreArgs = (CmdEvent.GameScoreArgs)((object)evt.Args);
-		MonoBehaviourSingleton<GameUser>.GetSingleton().UserInfo.Score += gameScoreArgs.Score;
-		this.SetText(UI_LevelInfoBase.Txt_MaxScore, MonoBehaviourSingleton<GameUser>.GetSingleton().UserInfo.Score.ToString(), new string[0]);
+		GameUser.GetSingleton().UserInfo.Score += gameScoreArgs.Score;
+		this.SetText(UI_LevelInfoBase.Txt_MaxScore, GameUser.GetSingleton().UserInfo.Score.ToString(), new string[0]);
 		GameObject gameObject = this.Child[UI_LevelInfoBase.Txt_AddScore];
 		gameObject.SetActive(true);
 		// Clones the hidden template. It is switched on briefly so the clone starts active, then
@@ -293,17 +293,17 @@ public class UILevelInfo : UI_LevelInfoBase {
 	/// limit.
 	/// </summary>
 	private void Vibrate(int type = 1) {
-		if (!MonoBehaviourSingleton<GameUser>.GetSingleton().GetVibeState()) {
+		if (!GameUser.GetSingleton().GetVibeState()) {
 			return;
 		}
 		if (type == 1) {
 			float time = Time.time;
 			if (time - this.VibTs >= 0.1f) {
 				this.VibTs = Time.time;
-				ScriptableSingleton<VibrationUtils>.GetSingleton().Impact();
+				VibrationUtils.GetSingleton().Impact();
 			}
 		} else {
-			ScriptableSingleton<VibrationUtils>.GetSingleton().HeavyImpact();
+			VibrationUtils.GetSingleton().HeavyImpact();
 		}
 	}
 
@@ -317,14 +317,14 @@ public class UILevelInfo : UI_LevelInfoBase {
 		CmdEvent.LevelInfoUpdateArgs levelInfoUpdateArgs = (CmdEvent.LevelInfoUpdateArgs)((object)evt.Args);
 		if (levelInfoUpdateArgs.Result) {
 			// Saves the level before the exp increase so UpdatePanel can detect a level-up.
-			this.OldLevel = MonoBehaviourSingleton<GameUser>.GetSingleton().GetLevelByExp(MonoBehaviourSingleton<GameUser>.GetSingleton().UserInfo.Exp);
-			MonoBehaviourSingleton<GameUser>.GetSingleton().UserInfo.Exp += 1u;
-			MonoBehaviourSingleton<GameUser>.GetSingleton().SaveData();
+			this.OldLevel = GameUser.GetSingleton().GetLevelByExp(GameUser.GetSingleton().UserInfo.Exp);
+			GameUser.GetSingleton().UserInfo.Exp += 1u;
+			GameUser.GetSingleton().SaveData();
 		} else {
 			// On a loss, exp is handled by GameUser.UpdateExp rather than adding 1.
-			MonoBehaviourSingleton<GameUser>.GetSingleton().UpdateExp();
+			GameUser.GetSingleton().UpdateExp();
 		}
-		this.UpdatePanel(MonoBehaviourSingleton<GameUser>.GetSingleton().UserInfo.Exp);
+		this.UpdatePanel(GameUser.GetSingleton().UserInfo.Exp);
 		return true;
 	}
 
@@ -347,8 +347,8 @@ public class UILevelInfo : UI_LevelInfoBase {
 
 	private void UpdatePanel(uint exp) {
 		this.InitComp();
-		this.NowLvl = MonoBehaviourSingleton<GameUser>.GetSingleton().GetLevelByExp(exp);
-		int lastExp = MonoBehaviourSingleton<GameUser>.GetSingleton().GetLastExp(exp);
+		this.NowLvl = GameUser.GetSingleton().GetLevelByExp(exp);
+		int lastExp = GameUser.GetSingleton().GetLastExp(exp);
 		this.SetText(UI_LevelInfoBase.Txt_StartLvl, this.NowLvl.ToString(), new string[0]);
 		this.SetText(UI_LevelInfoBase.Txt_EndLvl, (this.NowLvl + 1).ToString(), new string[0]);
 		for (int i = 0; i < 4; i++) {
@@ -373,12 +373,12 @@ public class UILevelInfo : UI_LevelInfoBase {
 			this.SetText(UI_LevelInfoBase.Txt_StartLvl, this.OldLevel.ToString(), new string[0]);
 			this.SetText(UI_LevelInfoBase.Txt_EndLvl, (this.OldLevel + 1).ToString(), new string[0]);
 			this.OldLevel = this.NowLvl;
-			MonoBehaviourSingleton<UISoundHandler>.GetSingleton().playSound("uiaudios/LevelUp", null, false);
+			UISoundHandler.GetSingleton().playSound("uiaudios/LevelUp", null, false);
 			base.StartCoroutine(this.PlayWinEft());
-			int levelByExp = MonoBehaviourSingleton<GameUser>.GetSingleton().GetLevelByExp(MonoBehaviourSingleton<GameUser>.GetSingleton().UserInfo.Exp);
+			int levelByExp = GameUser.GetSingleton().GetLevelByExp(GameUser.GetSingleton().UserInfo.Exp);
 			// The rating prompt shows once, at the configured level, until the player accepts it.
-			if (levelByExp == MonoBehaviourSingleton<GameConfig>.GetSingleton().ConfigAll.constants.Comment_Level && !PlayerPrefs.HasKey("Mark_Text")) {
-				MonoBehaviourSingleton<UISystem>.GetSingleton().BoxYesNo("Mark_Text", "Comment_Cancel_Button", "Comment_OK_Button", delegate(bool bFlag, object args) {
+			if (levelByExp == GameConfig.GetSingleton().ConfigAll.constants.Comment_Level && !PlayerPrefs.HasKey("Mark_Text")) {
+				UISystem.GetSingleton().BoxYesNo("Mark_Text", "Comment_Cancel_Button", "Comment_OK_Button", delegate(bool bFlag, object args) {
 					if (bFlag) {
 						PlayerPrefs.SetInt("Mark_Text", 1);
 						GameUtil.OpenStore();
@@ -419,11 +419,11 @@ public class UILevelInfo : UI_LevelInfoBase {
 
 	private bool UpdateMaxScore(IEvent evt) {
 		// Reports only when the current score beats the stored best.
-		if (MonoBehaviourSingleton<GameUser>.GetSingleton().UserInfo.HighestScore < MonoBehaviourSingleton<GameUser>.GetSingleton().UserInfo.Score) {
-			MonoBehaviourSingleton<GameUser>.GetSingleton().UserInfo.HighestScore = MonoBehaviourSingleton<GameUser>.GetSingleton().UserInfo.Score;
-			ScriptableSingleton<GameEngine>.GetSingleton().SendEvent(new IEvent(-50100, new CmdEvent.ReportScoreArgs {
+		if (GameUser.GetSingleton().UserInfo.HighestScore < GameUser.GetSingleton().UserInfo.Score) {
+			GameUser.GetSingleton().UserInfo.HighestScore = GameUser.GetSingleton().UserInfo.Score;
+			GameEngine.GetSingleton().SendEvent(new IEvent(-50100, new CmdEvent.ReportScoreArgs {
 				Board = "YOUR_LEADERBOARD_ID",
-				Score = MonoBehaviourSingleton<GameUser>.GetSingleton().UserInfo.HighestScore
+				Score = GameUser.GetSingleton().UserInfo.HighestScore
 			}));
 		}
 		return true;

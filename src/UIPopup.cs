@@ -25,6 +25,6 @@ public class UIPopup : IUIWidget
 
 	public void dismissPopup()
 	{
-		MonoBehaviourSingleton<UISystem>.GetSingleton().UnloadWidget(base.name, null, true, false);
+		UISystem.GetSingleton().UnloadWidget(base.name, null, true, false);
 	}
 }

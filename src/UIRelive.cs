@@ -7,13 +7,13 @@ using UnityEngine;
 /// </summary>
 public class UIRelive : UI_ReliveBase {
 	private void Start() {
-		UILevelInfo widgetByKey = MonoBehaviourSingleton<UISystem>.GetSingleton().getWidgetByKey<UILevelInfo>("UI_LevelInfo");
+		UILevelInfo widgetByKey = UISystem.GetSingleton().getWidgetByKey<UILevelInfo>("UI_LevelInfo");
 		// Keeps the level HUD drawn above the other UI while this dialog is open.
 		widgetByKey.transform.SetAsLastSibling();
-		this.SetText(UI_ReliveBase.Txt_Score, MonoBehaviourSingleton<GameUser>.GetSingleton().UserInfo.HighestScore.ToString(), new string[0]);
-		this.Show(UI_ReliveBase.Btn_video, MonoBehaviourSingleton<GameUser>.GetSingleton().UserInfo.HasRelive);
+		this.SetText(UI_ReliveBase.Txt_Score, GameUser.GetSingleton().UserInfo.HighestScore.ToString(), new string[0]);
+		this.Show(UI_ReliveBase.Btn_video, GameUser.GetSingleton().UserInfo.HasRelive);
 		// While a revive is on offer, restart is hidden for the configured delay.
-		if (MonoBehaviourSingleton<GameUser>.GetSingleton().UserInfo.HasRelive) {
+		if (GameUser.GetSingleton().UserInfo.HasRelive) {
 			base.StartCoroutine(this.DelayShowBtn(this.Child[UI_ReliveBase.Btn_restart]));
 		}
 		this.AddButtonOnClick(UI_ReliveBase.Btn_restart, new UnityEngine.Events.UnityAction(this.OnClickRestart));
@@ -22,7 +22,7 @@ public class UIRelive : UI_ReliveBase {
 
 	private IEnumerator DelayShowBtn(GameObject go) {
 		go.SetActive(false);
-		yield return new WaitForSeconds((float)MonoBehaviourSingleton<GameConfig>.GetSingleton().ConfigAll.constants.RELIVE_DELAY);
+		yield return new WaitForSeconds((float)GameConfig.GetSingleton().ConfigAll.constants.RELIVE_DELAY);
 		go.SetActive(true);
 		yield break;
 	}
@@ -31,32 +31,32 @@ public class UIRelive : UI_ReliveBase {
 		EventUtil.CheckEvent("Gameover_Relive", null);
 		EventUtil.CheckEvent("Relive_Check", null);
 		// The revive event is sent only from the ad callback, after the dialog closes.
-		MonoBehaviourSingleton<UPSDKMgr>.GetSingleton().showRewardAd("Relive", "Relive_Click", delegate {
+		UPSDKMgr.GetSingleton().showRewardAd("Relive", "Relive_Click", delegate {
 			this.CloseSelf();
-			ScriptableSingleton<GameEngine>.GetSingleton().SendEvent(new IEvent(-46000, null));
+			GameEngine.GetSingleton().SendEvent(new IEvent(-46000, null));
 		});
 	}
 
 	private void OnClickRestart() {
 		// The interstitial does not wait for anything; the restart goes ahead whether or not an ad
 		// shows.
-		MonoBehaviourSingleton<UPSDKMgr>.GetSingleton().ShowInterstitialAd("Continue", "RestartInt_Click", string.Empty, delegate {
+		UPSDKMgr.GetSingleton().ShowInterstitialAd("Continue", "RestartInt_Click", string.Empty, delegate {
 		});
 		// A revive still on offer means the loss was not recorded yet, so it is recorded here.
-		if (MonoBehaviourSingleton<GameUser>.GetSingleton().UserInfo.HasRelive) {
+		if (GameUser.GetSingleton().UserInfo.HasRelive) {
 			EventUtil.CheckEvent("Gameover_Restart", null);
 			EventUtil.CheckEvent("Game_Finish", null);
-			ScriptableSingleton<GameEngine>.GetSingleton().SendEvent(new IEvent(-60000, new CmdEvent.LevelInfoUpdateArgs {
+			GameEngine.GetSingleton().SendEvent(new IEvent(-60000, new CmdEvent.LevelInfoUpdateArgs {
 				Result = false
 			}));
 		}
 		// Gives the next run a fresh revive.
-		MonoBehaviourSingleton<GameUser>.GetSingleton().UserInfo.HasRelive = true;
+		GameUser.GetSingleton().UserInfo.HasRelive = true;
 		this.CloseSelf();
-		MonoBehaviourSingleton<GameSceneMgr>.GetSingleton().PlayCamOverlookCrtMapAnim(false, null);
-		ScriptableSingleton<GameEngine>.GetSingleton().SendEvent(new IEvent(-59002, new CmdEvent.GameSignalArgs {
+		GameSceneMgr.GetSingleton().PlayCamOverlookCrtMapAnim(false, null);
+		GameEngine.GetSingleton().SendEvent(new IEvent(-59002, new CmdEvent.GameSignalArgs {
 			Signal = GameConst.GameState.GameReady
 		}));
-		MonoBehaviourSingleton<UISystem>.GetSingleton().LoadWidget<UIStart>("UI_Start", string.Empty);
+		UISystem.GetSingleton().LoadWidget<UIStart>("UI_Start", string.Empty);
 	}
 }

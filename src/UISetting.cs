@@ -41,7 +41,7 @@ public class UISetting : UI_SettingBase {
 	}
 
 	private void OnClickRestore() {
-		ScriptableSingleton<GameEngine>.GetSingleton().SendEvent(new IEvent(-52001, null));
+		GameEngine.GetSingleton().SendEvent(new IEvent(-52001, null));
 	}
 
 	private void Update() {

@@ -8,12 +8,12 @@ public class UIStart : UI_StartBase {
 	private bool CanGetReward;
 
 	private void Start() {
-		this.SetText(UI_StartBase.Txt_Score, MonoBehaviourSingleton<GameUser>.GetSingleton().UserInfo.HighestScore.ToString(), new string[0]);
+		this.SetText(UI_StartBase.Txt_Score, GameUser.GetSingleton().UserInfo.HighestScore.ToString(), new string[0]);
 		this.AddButtonOnClick(UI_StartBase.Btn_Start, new UnityEngine.Events.UnityAction(this.OnClickStart));
 		this.AddButtonOnClick(UI_StartBase.Btn_System, new UnityEngine.Events.UnityAction(this.OnClickSetting));
 		this.AddButtonOnClick(UI_StartBase.Btn_Noads, new UnityEngine.Events.UnityAction(this.OnClickNoads));
 		this.AddButtonOnClick(UI_StartBase.Btn_Rank, new UnityEngine.Events.UnityAction(this.OnClickRank));
-		MonoBehaviourSingleton<GameSceneMgr>.GetSingleton().SetMapState(GameConst.GameState.GameIdle);
+		GameSceneMgr.GetSingleton().SetMapState(GameConst.GameState.GameIdle);
 	}
 
 	private void OnClickRank() {
@@ -33,11 +33,11 @@ public class UIStart : UI_StartBase {
 	}
 
 	private void OnClickNoads() {
-		ScriptableSingleton<GameEngine>.GetSingleton().SendEvent(new IEvent(-52000, null));
+		GameEngine.GetSingleton().SendEvent(new IEvent(-52000, null));
 	}
 
 	private void OnClickSetting() {
-		MonoBehaviourSingleton<UISystem>.GetSingleton().LoadWidget<UISetting>(ResourceDef.UI_SETTING, string.Empty);
+		UISystem.GetSingleton().LoadWidget<UISetting>(ResourceDef.UI_SETTING, string.Empty);
 	}
 
 	private void Update() {
@@ -48,14 +48,14 @@ public class UIStart : UI_StartBase {
 		this.CloseSelf();
 		// Resets the run score and gives back the revive before GameStart is sent, since
 		// UILevelInfo shows the score on that signal.
-		MonoBehaviourSingleton<GameUser>.GetSingleton().UserInfo.Score = 0L;
-		MonoBehaviourSingleton<GameUser>.GetSingleton().UserInfo.HasRelive = true;
-		ScriptableSingleton<GameEngine>.GetSingleton().SendEvent(new IEvent(-59002, new CmdEvent.GameSignalArgs {
+		GameUser.GetSingleton().UserInfo.Score = 0L;
+		GameUser.GetSingleton().UserInfo.HasRelive = true;
+		GameEngine.GetSingleton().SendEvent(new IEvent(-59002, new CmdEvent.GameSignalArgs {
 			Signal = GameConst.GameState.GameStart
 		}));
 		// Play begins only once the fall camera animation finishes.
-		MonoBehaviourSingleton<GameSceneMgr>.GetSingleton().PlayCamFallAnim(true, delegate {
-			MonoBehaviourSingleton<GameSceneMgr>.GetSingleton().SetMapState(GameConst.GameState.GameStart);
+		GameSceneMgr.GetSingleton().PlayCamFallAnim(true, delegate {
+			GameSceneMgr.GetSingleton().SetMapState(GameConst.GameState.GameStart);
 		});
 	}
 
@@ -64,11 +64,11 @@ public class UIStart : UI_StartBase {
 	/// </summary>
 	public override void SetVisible() {
 		base.SetVisible();
-		MonoBehaviourSingleton<UPSDKMgr>.GetSingleton().HideBannerAd();
+		UPSDKMgr.GetSingleton().HideBannerAd();
 	}
 
 	public override void OnShowingBehind() {
 		base.OnShowingBehind();
-		MonoBehaviourSingleton<UPSDKMgr>.GetSingleton().ShowBannerAd();
+		UPSDKMgr.GetSingleton().ShowBannerAd();
 	}
 }

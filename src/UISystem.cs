@@ -254,7 +254,7 @@ public class UISystem : MonoBehaviourSingleton<UISystem>
 
                 if (saveToDic)
                 {
-                    ScriptableSingleton<GameEngine>.GetSingleton().QueryPlugin<IUIPlugin>().RegisterObserver((instance).name, ui);
+                    GameEngine.GetSingleton().QueryPlugin<IUIPlugin>().RegisterObserver((instance).name, ui);
 
                     // The current top is told it is going behind before the new widget is pushed.
                     if (WidgetList.Count > 0)
@@ -401,7 +401,7 @@ public class UISystem : MonoBehaviourSingleton<UISystem>
 
             if (w.Widget != null && w.Widget.gameObject != null)
             {
-                ScriptableSingleton<GameEngine>.GetSingleton().QueryPlugin<IUIPlugin>().UnregisterObserver(w.Widget.name);
+                GameEngine.GetSingleton().QueryPlugin<IUIPlugin>().UnregisterObserver(w.Widget.name);
                 w.Widget.RemoveFullScreenBg(true);
                 GameObject.Destroy(w.Widget.gameObject);
             }
@@ -454,7 +454,7 @@ public class UISystem : MonoBehaviourSingleton<UISystem>
 
                 if (IsExceptUI)
                 {
-                    ScriptableSingleton<GameEngine>.GetSingleton().QueryPlugin<IUIPlugin>().UnregisterObserver(w.Widget.name);
+                    GameEngine.GetSingleton().QueryPlugin<IUIPlugin>().UnregisterObserver(w.Widget.name);
 
                     GameObject.Destroy(w.Widget.gameObject);
                     WidgetList.RemoveAt(i);

@@ -39,7 +39,7 @@ public class UIYesNo : IUIBox
 		{
 			this.MsgCallback(false, this.Args);
 		}
-		MonoBehaviourSingleton<UISystem>.GetSingleton().UnloadWidget(base.name, null, true, false);
+		UISystem.GetSingleton().UnloadWidget(base.name, null, true, false);
 	}
 
 	public void OnRightBtnClicked(UnityEngine.GameObject go, UnityEngine.EventSystems.BaseEventData eventData)
@@ -48,6 +48,6 @@ public class UIYesNo : IUIBox
 		{
 			this.MsgCallback(true, this.Args);
 		}
-		MonoBehaviourSingleton<UISystem>.GetSingleton().UnloadWidget(base.name, null, true, false);
+		UISystem.GetSingleton().UnloadWidget(base.name, null, true, false);
 	}
 }

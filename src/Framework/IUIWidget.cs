@@ -63,7 +63,7 @@ public class IUIWidget : MonoBehaviour
             Text[] labels = go.GetComponentsInChildren<Text>(true);
             if (labels.Length > 0)
             {
-                labels[0].text = MonoBehaviourSingleton<Lang>.GetSingleton().GetText(text, replaces);
+                labels[0].text = Lang.GetSingleton().GetText(text, replaces);
             }
         }
     }
@@ -90,7 +90,7 @@ public class IUIWidget : MonoBehaviour
 
     public void CloseSelf()
     {
-        MonoBehaviourSingleton<UISystem>.GetSingleton().UnloadWidget(name);
+        UISystem.GetSingleton().UnloadWidget(name);
     }
 
     public CanvasGroup AddCanvasGroup()
