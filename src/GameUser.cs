@@ -102,7 +102,7 @@ public class GameUser : MonoBehaviourSingleton<GameUser>
 	/// </summary>
 	public int GetLevelByExp(uint exp)
 	{
-		return (int) Mathf.Floor((float) (exp / 4)) + 1;
+		return (int) Mathf.Floor(exp / 4) + 1;
 	}
 
 	public void UpdateExp()

@@ -90,11 +90,11 @@ public class UILevelInfo : UI_LevelInfoBase {
 	}
 
 	private bool OnGetGameSignal(IEvent evt) {
-		CmdEvent.GameSignalArgs gameSignalArgs = (CmdEvent.GameSignalArgs)((object)evt.Args);
+		CmdEvent.GameSignalArgs gameSignalArgs = (CmdEvent.GameSignalArgs)evt.Args;
 		switch (gameSignalArgs.Signal) {
 		case GameConst.GameState.GameStart:
 			this.Show(UI_LevelInfoBase.Txt_MaxScore, true);
-			this.SetText(UI_LevelInfoBase.Txt_MaxScore, GameUser.GetSingleton().UserInfo.Score.ToString(), new string[0]);
+			this.SetText(UI_LevelInfoBase.Txt_MaxScore, GameUser.GetSingleton().UserInfo.Score.ToString());
 			this.Show(UI_LevelInfoBase.Txt_Tutorial, !PlayerPrefs.HasKey(GameConst.KeyFirstPlay));
 			break;
 		case GameConst.GameState.GameReady:
@@ -216,7 +216,7 @@ public class UILevelInfo : UI_LevelInfoBase {
 	}
 
 	private bool OnGameResult(IEvent evt) {
-		CmdEvent.GameResultArgs gameResultArgs = (CmdEvent.GameResultArgs)((object)evt.Args);
+		CmdEvent.GameResultArgs gameResultArgs = (CmdEvent.GameResultArgs)evt.Args;
 		UnityEngine.Debug.Log("UIMain.OnGameResult: " + gameResultArgs.Result);
 		this.Show(UI_LevelInfoBase.Txt_Buff, false);
 		this.Show(UI_LevelInfoBase.Ctn_buff, false);
@@ -264,9 +264,9 @@ public class UILevelInfo : UI_LevelInfoBase {
 
 	private bool OnGameScore(IEvent evt) {
 		this.Show(UI_LevelInfoBase.Txt_MaxScore, true);
-		CmdEvent.GameScoreArgs gameScoreArgs = (CmdEvent.GameScoreArgs)((object)evt.Args);
+		CmdEvent.GameScoreArgs gameScoreArgs = (CmdEvent.GameScoreArgs)evt.Args;
 		GameUser.GetSingleton().UserInfo.Score += gameScoreArgs.Score;
-		this.SetText(UI_LevelInfoBase.Txt_MaxScore, GameUser.GetSingleton().UserInfo.Score.ToString(), new string[0]);
+		this.SetText(UI_LevelInfoBase.Txt_MaxScore, GameUser.GetSingleton().UserInfo.Score.ToString());
 		GameObject gameObject = this.Child[UI_LevelInfoBase.Txt_AddScore];
 		gameObject.SetActive(true);
 		// Clones the hidden template. It is switched on briefly so the clone starts active, then
@@ -278,7 +278,7 @@ public class UILevelInfo : UI_LevelInfoBase {
 		int num2 = GameUtil.Random.Next(70) - 70;
 		RectTransform rectTransform = animateEvent.transform as RectTransform;
 		Vector2 anchoredPosition = rectTransform.anchoredPosition;
-		rectTransform.anchoredPosition = new Vector2(anchoredPosition.x + (float)num, anchoredPosition.y + (float)num2);
+		rectTransform.anchoredPosition = new Vector2(anchoredPosition.x + num, anchoredPosition.y + num2);
 		// Popups are queued in order. OnAddScoreAnimEnd removes the oldest, which assumes they
 		// finish in the order they started.
 		this.AddScoreAnimArr.Add(animateEvent);
@@ -314,7 +314,7 @@ public class UILevelInfo : UI_LevelInfoBase {
 	}
 
 	private bool UpdateLevelInfo(IEvent evt) {
-		CmdEvent.LevelInfoUpdateArgs levelInfoUpdateArgs = (CmdEvent.LevelInfoUpdateArgs)((object)evt.Args);
+		CmdEvent.LevelInfoUpdateArgs levelInfoUpdateArgs = (CmdEvent.LevelInfoUpdateArgs)evt.Args;
 		if (levelInfoUpdateArgs.Result) {
 			// Saves the level before the exp increase so UpdatePanel can detect a level-up.
 			this.OldLevel = GameUser.GetSingleton().GetLevelByExp(GameUser.GetSingleton().UserInfo.Exp);
@@ -349,8 +349,8 @@ public class UILevelInfo : UI_LevelInfoBase {
 		this.InitComp();
 		this.NowLvl = GameUser.GetSingleton().GetLevelByExp(exp);
 		int lastExp = GameUser.GetSingleton().GetLastExp(exp);
-		this.SetText(UI_LevelInfoBase.Txt_StartLvl, this.NowLvl.ToString(), new string[0]);
-		this.SetText(UI_LevelInfoBase.Txt_EndLvl, (this.NowLvl + 1).ToString(), new string[0]);
+		this.SetText(UI_LevelInfoBase.Txt_StartLvl, this.NowLvl.ToString());
+		this.SetText(UI_LevelInfoBase.Txt_EndLvl, (this.NowLvl + 1).ToString());
 		for (int i = 0; i < 4; i++) {
 			IUIWidget component = this.Child[UI_LevelInfoBase.Ctn_Level_PREFIX + i].GetComponent<IUIWidget>();
 			// Cells before lastExp show Pass, the cell at lastExp shows Now, later cells show
@@ -370,8 +370,8 @@ public class UILevelInfo : UI_LevelInfoBase {
 		// new one.
 		if (this.OldLevel != -1 && this.NowLvl > this.OldLevel) {
 			EventUtil.CheckEvent("Level_Finish", null);
-			this.SetText(UI_LevelInfoBase.Txt_StartLvl, this.OldLevel.ToString(), new string[0]);
-			this.SetText(UI_LevelInfoBase.Txt_EndLvl, (this.OldLevel + 1).ToString(), new string[0]);
+			this.SetText(UI_LevelInfoBase.Txt_StartLvl, this.OldLevel.ToString());
+			this.SetText(UI_LevelInfoBase.Txt_EndLvl, (this.OldLevel + 1).ToString());
 			this.OldLevel = this.NowLvl;
 			UISoundHandler.GetSingleton().playSound("uiaudios/LevelUp", null, false);
 			base.StartCoroutine(this.PlayWinEft());
@@ -396,9 +396,9 @@ public class UILevelInfo : UI_LevelInfoBase {
 		this.Show(UI_LevelInfoBase.Ctn_WinEffect, false);
 		// Sets the labels around the new level so the level animation can move from the old level
 		// to the new one.
-		this.SetText(UI_LevelInfoBase.Txt_StartLvl, (this.NowLvl - 1).ToString(), new string[0]);
-		this.SetText(UI_LevelInfoBase.Txt_AnimLvl, this.NowLvl.ToString(), new string[0]);
-		this.SetText(UI_LevelInfoBase.Txt_EndLvl, (this.NowLvl + 1).ToString(), new string[0]);
+		this.SetText(UI_LevelInfoBase.Txt_StartLvl, (this.NowLvl - 1).ToString());
+		this.SetText(UI_LevelInfoBase.Txt_AnimLvl, this.NowLvl.ToString());
+		this.SetText(UI_LevelInfoBase.Txt_EndLvl, (this.NowLvl + 1).ToString());
 		GameObject anim = this.Child[UI_LevelInfoBase.Ctn_Level_Anim];
 		AnimateEvent av = (anim.GetComponent<AnimateEvent>() == null) ? anim.gameObject.AddComponent<AnimateEvent>() : anim.GetComponent<AnimateEvent>();
 		av.onAnimateFinish = new AnimateEvent.VoidDelegate(OnLevelUpAnimEnd);
@@ -407,7 +407,7 @@ public class UILevelInfo : UI_LevelInfoBase {
 	}
 
 	private void OnLevelUpAnimEnd() {
-		this.SetText(UI_LevelInfoBase.Txt_StartLvl, this.NowLvl.ToString(), new string[0]);
+		this.SetText(UI_LevelInfoBase.Txt_StartLvl, this.NowLvl.ToString());
 		this.Show(UI_LevelInfoBase.Ctn_Level_Anim, false);
 		// Sets the callback again a frame later, as for the fever text, because AnimateEvent
 		// clears it after each call.

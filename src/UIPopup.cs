@@ -20,7 +20,7 @@ public class UIPopup : IUIWidget
 
 	public void SetText(string text)
 	{
-		base.SetText("Text", text, new string[0]);
+		base.SetText("Text", text);
 	}
 
 	public void dismissPopup()

@@ -10,7 +10,7 @@ public class UIRelive : UI_ReliveBase {
 		UILevelInfo widgetByKey = UISystem.GetSingleton().getWidgetByKey<UILevelInfo>("UI_LevelInfo");
 		// Keeps the level HUD drawn above the other UI while this dialog is open.
 		widgetByKey.transform.SetAsLastSibling();
-		this.SetText(UI_ReliveBase.Txt_Score, GameUser.GetSingleton().UserInfo.HighestScore.ToString(), new string[0]);
+		this.SetText(UI_ReliveBase.Txt_Score, GameUser.GetSingleton().UserInfo.HighestScore.ToString());
 		this.Show(UI_ReliveBase.Btn_video, GameUser.GetSingleton().UserInfo.HasRelive);
 		// While a revive is on offer, restart is hidden for the configured delay.
 		if (GameUser.GetSingleton().UserInfo.HasRelive) {
@@ -22,7 +22,7 @@ public class UIRelive : UI_ReliveBase {
 
 	private IEnumerator DelayShowBtn(GameObject go) {
 		go.SetActive(false);
-		yield return new WaitForSeconds((float)GameConfig.GetSingleton().ConfigAll.constants.RELIVE_DELAY);
+		yield return new WaitForSeconds(GameConfig.GetSingleton().ConfigAll.constants.RELIVE_DELAY);
 		go.SetActive(true);
 		yield break;
 	}

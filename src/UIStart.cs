@@ -8,7 +8,7 @@ public class UIStart : UI_StartBase {
 	private bool CanGetReward;
 
 	private void Start() {
-		this.SetText(UI_StartBase.Txt_Score, GameUser.GetSingleton().UserInfo.HighestScore.ToString(), new string[0]);
+		this.SetText(UI_StartBase.Txt_Score, GameUser.GetSingleton().UserInfo.HighestScore.ToString());
 		this.AddButtonOnClick(UI_StartBase.Btn_Start, new UnityEngine.Events.UnityAction(this.OnClickStart));
 		this.AddButtonOnClick(UI_StartBase.Btn_System, new UnityEngine.Events.UnityAction(this.OnClickSetting));
 		this.AddButtonOnClick(UI_StartBase.Btn_Noads, new UnityEngine.Events.UnityAction(this.OnClickNoads));

@@ -20,17 +20,17 @@ public class UIYesNo : IUIBox
 	{
 		if (leftLabel != null)
 		{
-			this.SetText(IUIBox.Btn_OFF, leftLabel, new string[0]);
+			this.SetText(IUIBox.Btn_OFF, leftLabel);
 		}
 		if (rightLabel != null)
 		{
-			this.SetText(IUIBox.Btn_On, rightLabel, new string[0]);
+			this.SetText(IUIBox.Btn_On, rightLabel);
 		}
 	}
 
 	public override void SetText(string text)
 	{
-		this.SetText(IUIBox.Txt_content, text, new string[0]);
+		this.SetText(IUIBox.Txt_content, text);
 	}
 
 	public void OnLeftBtnClicked(UnityEngine.GameObject go, UnityEngine.EventSystems.BaseEventData eventData)
