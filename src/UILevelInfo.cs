@@ -118,11 +118,11 @@ public class UILevelInfo : UI_LevelInfoBase {
 			return;
 		}
 		this.InitedFever = true;
-		for (int i = 0; i < 3; i++) {
+		for (int i = 0; i < UI_LevelInfoBase.Ctn_Buff_COUNT; i++) {
 			// Each of the three meter slots gets Buff_Bg and Buff_On parts; UpdateFever depends on
 			// this running first.
-			IUIWidget iuiwidget = this.Child[UI_LevelInfoBase.Ctn_Buff_PREFIX + i].AddComponent<IUIWidget>();
-			iuiwidget.Install(new string[]
+			IUIWidget slot = this.Child[UI_LevelInfoBase.Ctn_Buff_PREFIX + i].AddComponent<IUIWidget>();
+			slot.Install(new string[]
 			{
 				"Buff_Bg",
 				"Buff_On"
@@ -183,10 +183,10 @@ public class UILevelInfo : UI_LevelInfoBase {
 	}
 
 	private void UpdateFever(int feverCnt) {
-		for (int i = 0; i < 3; i++) {
-			IUIWidget component = this.Child[UI_LevelInfoBase.Ctn_Buff_PREFIX + i].GetComponent<IUIWidget>();
+		for (int i = 0; i < UI_LevelInfoBase.Ctn_Buff_COUNT; i++) {
+			IUIWidget slot = this.Child[UI_LevelInfoBase.Ctn_Buff_PREFIX + i].GetComponent<IUIWidget>();
 			// Slot i is lit when i < feverCnt, for example 2 flowers light slots 0 and 1.
-			component.Show("Buff_On", i < feverCnt);
+			slot.Show("Buff_On", i < feverCnt);
 		}
 	}
 
@@ -267,23 +267,23 @@ public class UILevelInfo : UI_LevelInfoBase {
 		CmdEvent.GameScoreArgs gameScoreArgs = (CmdEvent.GameScoreArgs)evt.Args;
 		GameUser.GetSingleton().UserInfo.Score += gameScoreArgs.Score;
 		this.SetText(UI_LevelInfoBase.Txt_MaxScore, GameUser.GetSingleton().UserInfo.Score.ToString());
-		GameObject gameObject = this.Child[UI_LevelInfoBase.Txt_AddScore];
-		gameObject.SetActive(true);
+		GameObject template = this.Child[UI_LevelInfoBase.Txt_AddScore];
+		template.SetActive(true);
 		// Clones the hidden template. It is switched on briefly so the clone starts active, then
 		// hidden again.
-		AnimateEvent animateEvent = UnityEngine.Object.Instantiate<GameObject>(gameObject, this.Child[UI_LevelInfoBase.Ctn_AddScore].transform).AddComponent<AnimateEvent>();
+		AnimateEvent animateEvent = UnityEngine.Object.Instantiate<GameObject>(template, this.Child[UI_LevelInfoBase.Ctn_AddScore].transform).AddComponent<AnimateEvent>();
 		// Offset x falls in -90..89 and y in -70..-1, so popups scatter sideways and below the
 		// anchor.
-		int num = GameUtil.Random.Next(180) - 90;
-		int num2 = GameUtil.Random.Next(70) - 70;
+		int offsetX = GameUtil.Random.Next(180) - 90;
+		int offsetY = GameUtil.Random.Next(70) - 70;
 		RectTransform rectTransform = animateEvent.transform as RectTransform;
 		Vector2 anchoredPosition = rectTransform.anchoredPosition;
-		rectTransform.anchoredPosition = new Vector2(anchoredPosition.x + num, anchoredPosition.y + num2);
+		rectTransform.anchoredPosition = new Vector2(anchoredPosition.x + offsetX, anchoredPosition.y + offsetY);
 		// Popups are queued in order. OnAddScoreAnimEnd removes the oldest, which assumes they
 		// finish in the order they started.
 		this.AddScoreAnimArr.Add(animateEvent);
 		animateEvent.onAnimateFinish = new AnimateEvent.VoidDelegate(this.OnAddScoreAnimEnd);
-		gameObject.SetActive(false);
+		template.SetActive(false);
 		this.Vibrate(1);
 		return true;
 	}
@@ -334,9 +334,9 @@ public class UILevelInfo : UI_LevelInfoBase {
 		}
 		this.InitedComp = true;
 		// Four progress cells, each with NoPass, Pass and Now states.
-		for (int i = 0; i < 4; i++) {
-			IUIWidget iuiwidget = this.Child[UI_LevelInfoBase.Ctn_Level_PREFIX + i].AddComponent<IUIWidget>();
-			iuiwidget.Install(new string[]
+		for (int i = 0; i < UI_LevelInfoBase.Ctn_Level_COUNT; i++) {
+			IUIWidget cell = this.Child[UI_LevelInfoBase.Ctn_Level_PREFIX + i].AddComponent<IUIWidget>();
+			cell.Install(new string[]
 			{
 				"NoPass",
 				"Pass",
@@ -351,19 +351,19 @@ public class UILevelInfo : UI_LevelInfoBase {
 		int lastExp = GameUser.GetSingleton().GetLastExp(exp);
 		this.SetText(UI_LevelInfoBase.Txt_StartLvl, this.NowLvl.ToString());
 		this.SetText(UI_LevelInfoBase.Txt_EndLvl, (this.NowLvl + 1).ToString());
-		for (int i = 0; i < 4; i++) {
-			IUIWidget component = this.Child[UI_LevelInfoBase.Ctn_Level_PREFIX + i].GetComponent<IUIWidget>();
+		for (int i = 0; i < UI_LevelInfoBase.Ctn_Level_COUNT; i++) {
+			IUIWidget cell = this.Child[UI_LevelInfoBase.Ctn_Level_PREFIX + i].GetComponent<IUIWidget>();
 			// Cells before lastExp show Pass, the cell at lastExp shows Now, later cells show
 			// neither. For lastExp 2: Pass, Pass, Now, blank.
 			if (i < lastExp) {
-				component.Show("Pass", true);
-				component.Show("Now", false);
+				cell.Show("Pass", true);
+				cell.Show("Now", false);
 			} else if (i == lastExp) {
-				component.Show("Pass", false);
-				component.Show("Now", true);
+				cell.Show("Pass", false);
+				cell.Show("Now", true);
 			} else {
-				component.Show("Pass", false);
-				component.Show("Now", false);
+				cell.Show("Pass", false);
+				cell.Show("Now", false);
 			}
 		}
 		// On a level-up the labels first show the old range, and PlayWinEft then moves them to the

@@ -7,9 +7,9 @@ using UnityEngine;
 /// </summary>
 public class UIRelive : UI_ReliveBase {
 	private void Start() {
-		UILevelInfo widgetByKey = UISystem.GetSingleton().getWidgetByKey<UILevelInfo>("UI_LevelInfo");
+		UILevelInfo levelInfo = UISystem.GetSingleton().getWidgetByKey<UILevelInfo>("UI_LevelInfo");
 		// Keeps the level HUD drawn above the other UI while this dialog is open.
-		widgetByKey.transform.SetAsLastSibling();
+		levelInfo.transform.SetAsLastSibling();
 		this.SetText(UI_ReliveBase.Txt_Score, GameUser.GetSingleton().UserInfo.HighestScore.ToString());
 		this.Show(UI_ReliveBase.Btn_video, GameUser.GetSingleton().UserInfo.HasRelive);
 		// While a revive is on offer, restart is hidden for the configured delay.
