@@ -17,7 +17,7 @@ public class AlignWith : MonoBehaviour
 	private void Start()
 	{
 		// The layout element is looked up once, so a Target set later is never aligned.
-		this.LayoutElement = ((!(this.Target != null)) ? null : this.Target.GetComponent<ILayoutElement>());
+		this.LayoutElement = (this.Target != null) ? this.Target.GetComponent<ILayoutElement>() : null;
 	}
 
 	private void Update()

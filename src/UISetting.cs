@@ -27,7 +27,7 @@ public class UISetting : UI_SettingBase {
 		// flag is the new state: it is true when the stored value is not 1, so each click inverts
 		// it.
 		bool flag = PlayerPrefs.GetInt("GameVibe", 1) != 1;
-		PlayerPrefs.SetInt("GameVibe", (!flag) ? 0 : 1);
+		PlayerPrefs.SetInt("GameVibe", flag ? 1 : 0);
 		this.Show(UI_SettingBase.Img_vibe_on, flag);
 		this.Show(UI_SettingBase.Img_vibe_off, !flag);
 	}
@@ -35,7 +35,7 @@ public class UISetting : UI_SettingBase {
 	private void OnClickSound() {
 		// Same inversion as vibration, for the GameSound key.
 		bool flag = PlayerPrefs.GetInt("GameSound", 1) != 1;
-		PlayerPrefs.SetInt("GameSound", (!flag) ? 0 : 1);
+		PlayerPrefs.SetInt("GameSound", flag ? 1 : 0);
 		this.Show(UI_SettingBase.Img_sound_on, flag);
 		this.Show(UI_SettingBase.Img_sound_off, !flag);
 	}

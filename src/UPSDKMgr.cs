@@ -112,8 +112,7 @@ public class UPSDKMgr : MonoBehaviourSingleton<UPSDKMgr>{
 
 	// click回调，message为json格式，adSource=0表示mintegral广告，1表示facebook广告，campaign:广告素材信息（json格式请看MTGCampaign）
 	public void onNativeDidClickEvent(string message){
-		MTGCampaign campaign = new MTGCampaign();
-		campaign = JsonUtility.FromJson<MTGCampaign>(message);
+		MTGCampaign campaign = JsonUtility.FromJson<MTGCampaign>(message);
 		if(campaign != null)
 		{
 			Log("AdClick:"+ campaign.appName);
