@@ -22,10 +22,10 @@ public class AnimatorDelay : MonoBehaviour
 
 	private void AnimateFinish()
 	{
-		base.StartCoroutine(this.ShowShopAnim());
+		base.StartCoroutine(this.PauseAnimator());
 	}
 
-	private IEnumerator ShowShopAnim()
+	private IEnumerator PauseAnimator()
 	{
 		Animator animator = base.GetComponent<Animator>();
 		Image renderer = base.GetComponent<Image>();
